@@ -103,8 +103,7 @@ namespace Level1
 
 
             bg.DOScale(1f, duration).SetEase(ease);
-            // The background returns to (1,1,1), not the origin, unlike the container.
-            bg.DOLocalMove(Vector3.one, duration).SetEase(ease);
+            bg.DOLocalMove(Vector3.zero, duration).SetEase(ease);
         }
 
         private void ShowHeadTouch()
