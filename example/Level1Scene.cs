@@ -7,12 +7,8 @@ public static class Level1Scene
 {
     public static Level1.GameViewController Build()
     {
-        var view = View<Level1.GameViewController>(out var c, out var bg, out var main, out var start, out var finish);
-        view.container = c;
-        view.bg = bg;
-        view.mainArmature = main;
-        view.startStory = start;
-        view.finishStory = finish;
+        var view = View<Level1.GameViewController>();
+        var c = view.container;
         var ui = Page(view, 3);
         Make("HeadTouch", c, 0f, 5f, typeof(SpriteTouch), typeof(BoxCollider2D));
 

@@ -8,12 +8,8 @@ public static class Level2Scene
 {
     public static Level2.GameViewController Build()
     {
-        var view = View<Level2.GameViewController>(out var c, out var bg, out var main, out var start, out var finish);
-        view.container = c;
-        view.bg = bg;
-        view.mainArmature = main;
-        view.startStory = start;
-        view.finishStory = finish;
+        var view = View<Level2.GameViewController>();
+        var c = view.container;
         view.blackMask = Make("BlackMask", view.transform, 0f, 0f, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
         view.blackMask.color = Color.clear;
         view.startArmature = Arm("StartArmature", c, 0f, -1f);

@@ -8,12 +8,8 @@ public static class Level4Scene
 {
     public static Level4.GameViewController Build()
     {
-        var view = View<Level4.GameViewController>(out var c, out var bg, out var main, out var start, out var finish);
-        view.container = c;
-        view.bg = bg;
-        view.mainArmature = main;
-        view.startStory = start;
-        view.finishStory = finish;
+        var view = View<Level4.GameViewController>();
+        var c = view.container;
         var ui = Page(view, 2);
         Bar(ui, view.OnChangeWoundPlast, view.OnWoundPlastConfirmed);
         view.yaoping = (RectTransform)Make("Yaoping", ui.transform, 0f, 0f, typeof(RectTransform), typeof(UnityEngine.UI.Image)).transform;

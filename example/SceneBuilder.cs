@@ -59,17 +59,19 @@ public static class SceneBuilder
     }
 
     // The view: its container, background, main armature, and stories (the closing one off until it plays).
-    public static T View<T>(out Transform container, out Transform bg, out Armature main, out LevelStartStory start, out LevelFinishStory finish) where T : BaseView
+    public static T View<T>() where T : BaseView
     {
-        var view = new GameObject(typeof(T).FullName, typeof(T), typeof(SpriteLayerInputManager));
-        bg = Make("Bg", view.transform, 0f, 0f, typeof(SpriteRenderer)).transform;
-        container = Make("Container", view.transform, 0f, 0f).transform;
-        main = Arm("MainArmature", container);
-        start = Make("StartStory", view.transform, 0f, 0f, typeof(Armature), typeof(LevelStartStory)).GetComponent<LevelStartStory>();
-        finish = Make("FinishStory", view.transform, 0f, 0f, typeof(Armature), typeof(LevelFinishStory)).GetComponent<LevelFinishStory>();
+        dynamic view = new GameObject(typeof(T).FullName, typeof(T), typeof(SpriteLayerInputManager)).GetComponent<T>();
+        Transform parent = view.transform;
+        view.bg = Make("Bg", parent, 0f, 0f, typeof(SpriteRenderer)).transform;
+        view.container = Make("Container", parent, 0f, 0f).transform;
+        view.mainArmature = Arm("MainArmature", view.container);
+        view.startStory = Make("StartStory", parent, 0f, 0f, typeof(Armature), typeof(LevelStartStory)).GetComponent<LevelStartStory>();
+        LevelFinishStory finish = Make("FinishStory", parent, 0f, 0f, typeof(Armature), typeof(LevelFinishStory)).GetComponent<LevelFinishStory>();
         finish.enabled = false;
         finish.transform.localScale = Vector3.zero;
-        return view.GetComponent<T>();
+        view.finishStory = finish;
+        return view;
     }
 
     // The event system and the level page: manager, sound, UI with its plates, hand tips and progress image.

@@ -45,7 +45,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         transform.DOKill();
         transform.localEulerAngles = _homeAngles + new Vector3(0f, 0f, dragChangeRotate);
         transform.localScale = _homeScale * dragChangeScale;
-        _grabOffset = transform.position - (Vector3)eventData.position;
+        _grabOffset = transform.position - (Vector3)eventData.pressPosition;
     }
 
     public void OnDrag(PointerEventData eventData)
