@@ -81,7 +81,7 @@ namespace DG.Tweening
                 f = 1f - f;
             }
             Ease e = ease != Ease.Unset ? ease : this is Sequence ? Ease.Linear : Ease.OutQuad;
-            apply(Evaluate(e, f));
+            apply(f >= 1f ? 1f : Evaluate(e, f));
         }
 
         private static float Evaluate(Ease e, float f)
@@ -136,7 +136,7 @@ namespace DG.Tweening
                 from = get();
                 to = end(from, t.relative);
             };
-            t.apply = e => set(lerp(from, to, e));
+            t.apply = e => set(e == 1f ? to : lerp(from, to, e));
             return Add(t, target, duration);
         }
 
