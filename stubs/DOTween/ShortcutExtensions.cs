@@ -6,34 +6,34 @@ namespace DG.Tweening
 {
     public static class ShortcutExtensions
     {
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            return V3(target, () => target.position, v => target.position = Snap(v, snapping), endValue, duration);
+            return V3(target, () => target.position, v => target.position = v, endValue, duration);
         }
 
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
         {
-            return F(target, () => target.position.x, x => target.position = With(target.position, 0, Snap(x, snapping)), endValue, duration);
+            return F(target, () => target.position.x, x => target.position = With(target.position, 0, x), endValue, duration);
         }
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
-            return F(target, () => target.position.y, y => target.position = With(target.position, 1, Snap(y, snapping)), endValue, duration);
+            return F(target, () => target.position.y, y => target.position = With(target.position, 1, y), endValue, duration);
         }
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return V3(target, () => target.localPosition, v => target.localPosition = Snap(v, snapping), endValue, duration);
+            return V3(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
         }
 
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return F(target, () => target.localPosition.x, x => target.localPosition = With(target.localPosition, 0, Snap(x, snapping)), endValue, duration);
+            return F(target, () => target.localPosition.x, x => target.localPosition = With(target.localPosition, 0, x), endValue, duration);
         }
 
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return F(target, () => target.localPosition.y, y => target.localPosition = With(target.localPosition, 1, Snap(y, snapping)), endValue, duration);
+            return F(target, () => target.localPosition.y, y => target.localPosition = With(target.localPosition, 1, y), endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -62,7 +62,7 @@ namespace DG.Tweening
         }
 
         // numJumps arcs of height jumpPower on y while moving from the start to the end
-        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
             var s = new Sequence();
             int jumps = Math.Max(numJumps, 1);
@@ -75,7 +75,7 @@ namespace DG.Tweening
             s.apply = e =>
             {
                 float f = Mathf.Repeat(e * jumps, 1f);
-                target.position = Snap(Vector3.LerpUnclamped(from, to, e) + Vector3.up * (4f * jumpPower * f * (1f - f)), snapping);
+                target.position = Vector3.LerpUnclamped(from, to, e) + Vector3.up * (4f * jumpPower * f * (1f - f));
             };
             return DOTween.Add(s, target, duration);
         }
@@ -85,9 +85,9 @@ namespace DG.Tweening
             return F(target, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration);
         }
 
-        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
-            return F(target, () => target.anchoredPosition.x, x => target.anchoredPosition = new Vector2(Snap(x, snapping), target.anchoredPosition.y), endValue, duration);
+            return F(target, () => target.anchoredPosition.x, x => target.anchoredPosition = new Vector2(x, target.anchoredPosition.y), endValue, duration);
         }
 
         // Kills the tweens whose target is this component (complete: jumps them to their end first)
@@ -129,15 +129,6 @@ namespace DG.Tweening
         {
             return new Vector3(axis == 0 ? value : v.x, axis == 1 ? value : v.y, axis == 2 ? value : v.z);
         }
-
-        private static float Snap(float v, bool snapping)
-        {
-            return snapping ? (float)Math.Round(v) : v;
-        }
-
-        private static Vector3 Snap(Vector3 v, bool snapping)
-        {
-            return snapping ? new Vector3(Snap(v.x, true), Snap(v.y, true), Snap(v.z, true)) : v;
-        }
     }
 }
+

@@ -136,11 +136,6 @@ namespace UnityEngine
             {
                 return;
             }
-            if (obj is Transform)
-            {
-                Debug.LogError("Destroying a Transform is not allowed: destroy its gameObject (" + obj.name + ").");
-                return;
-            }
             pendingDestroys.Add((obj, Time.time + t));
         }
 
@@ -292,8 +287,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
 
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }

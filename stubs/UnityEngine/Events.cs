@@ -15,16 +15,6 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
-        }
-
         // A snapshot: listeners added while invoking run from the next Invoke
         public void Invoke()
         {
@@ -42,16 +32,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
         }
 
         public void Invoke(T0 arg0)

@@ -25,21 +25,9 @@ namespace UnityEngine
 
         public void SetParent(Transform parent, bool worldPositionStays = true)
         {
-            if (!parent)
-            {
-                parent = null; // a destroyed parent counts as none
-            }
             if (ReferenceEquals(parent, parentTransform))
             {
                 return;
-            }
-            for (var p = parent; p != null; p = p.parentTransform)
-            {
-                if (ReferenceEquals(p, this))
-                {
-                    Debug.LogError("Cannot parent " + name + " to itself or its own child.");
-                    return;
-                }
             }
             Vector3 worldPos = position;
             float worldAngle = WorldAngle;
