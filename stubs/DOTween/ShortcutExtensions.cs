@@ -131,4 +131,3 @@ namespace DG.Tweening
         }
     }
 }
-
