@@ -12,16 +12,6 @@ public class Level1Tests : LevelTest
         view = Load(Level1Scene.Build);
     }
 
-    private Transform Part(string path)
-    {
-        return Find(view, "Container/" + path);
-    }
-
-    private string State(Transform armature)
-    {
-        return armature.GetComponent<Animator>().currentStateName;
-    }
-
     [Fact]
     public void OpeningStoryThenHeadTapZoomsInAndShowsFirstPlate()
     {

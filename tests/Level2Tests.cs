@@ -11,16 +11,6 @@ public class Level2Tests : LevelTest
         view = Load(Level2Scene.Build);
     }
 
-    private Transform Part(string path)
-    {
-        return Find(view, "Container/" + path);
-    }
-
-    private string State(Transform armature)
-    {
-        return armature.GetComponent<Animator>()?.currentStateName;
-    }
-
     private Color SlotColor(string path)
     {
         return Part(path).GetComponent<Slot>().color;

@@ -11,16 +11,6 @@ public class Level4Tests : LevelTest
         view = Load(Level4Scene.Build);
     }
 
-    private Transform Part(string path)
-    {
-        return Find(view, "Container/" + path);
-    }
-
-    private string State(Transform armature)
-    {
-        return armature.GetComponent<Animator>().currentStateName;
-    }
-
     private float Alpha(string path)
     {
         return Part(path).GetComponent<SpriteRenderer>().color.a;

@@ -52,9 +52,15 @@ public abstract class LevelTest
         return log.ToString().Contains("[sound] " + sound + Environment.NewLine);
     }
 
-    protected static Transform Find(BaseView view, string path)
+    // A part of the loaded view's container.
+    protected static Transform Part(string path)
     {
-        return view.transform.Find(path);
+        return LevelPageManager.Instance.view.transform.Find("Container/" + path);
+    }
+
+    protected static string State(Transform armature)
+    {
+        return armature.GetComponent<Animator>()?.currentStateName;
     }
 
     // The progress values sent while `play` runs.
