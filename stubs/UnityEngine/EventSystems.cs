@@ -159,10 +159,7 @@ namespace UnityEngine.EventSystems
                 {
                     continue;
                 }
-                Vector3 p = g.rectTransform.InverseTransformPoint(point);
-                Vector2 size = g.rectTransform.sizeDelta;
-                Vector3 scale = g.rectTransform.lossyScale;
-                if (scale.x != 0f && scale.y != 0f && Mathf.Abs(p.x) <= size.x / 2f && Mathf.Abs(p.y) <= size.y / 2f)
+                if (g.rectTransform.BoxHolds(point, Vector2.zero, g.rectTransform.sizeDelta))
                 {
                     hit = go;
                 }

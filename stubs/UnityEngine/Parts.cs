@@ -90,16 +90,7 @@ namespace UnityEngine
         public Vector2 size { get; set; } = Vector2.one;
         public Vector2 offset { get; set; }
 
-        public override bool OverlapPoint(Vector2 point)
-        {
-            Vector3 s = transform.lossyScale;
-            if (s.x == 0f || s.y == 0f)
-            {
-                return false;
-            }
-            Vector3 local = transform.InverseTransformPoint(point);
-            return Mathf.Abs(local.x - offset.x) <= size.x / 2f && Mathf.Abs(local.y - offset.y) <= size.y / 2f;
-        }
+        public override bool OverlapPoint(Vector2 point) => transform.BoxHolds(point, offset, size);
     }
 
     public static class Physics2D

@@ -137,6 +137,15 @@ namespace UnityEngine
             return new Vector3(s.x != 0f ? r.x / s.x : 0f, s.y != 0f ? r.y / s.y : 0f, s.z != 0f ? r.z / s.z : 0f);
         }
 
+        // Whether the point lies in a box of that size about center, in this transform's space; a zero scale holds none.
+        internal bool BoxHolds(Vector2 point, Vector2 center, Vector2 size)
+        {
+            Vector3 s = lossyScale;
+            Vector3 local = InverseTransformPoint(point);
+            return s.x != 0f && s.y != 0f
+                && Mathf.Abs(local.x - center.x) <= size.x / 2f && Mathf.Abs(local.y - center.y) <= size.y / 2f;
+        }
+
         // "a/b": a child named a, then its child named b (active or not).
         public Transform Find(string path)
         {
