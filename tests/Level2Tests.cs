@@ -161,6 +161,16 @@ public class Level2Tests : LevelTest
     }
 
     [Fact]
+    public void Tool10InjectionTakesFiveTapsOnEachTarget()
+    {
+        var second = SceneBuilder.Target("InjectTarget2", Part("InjectTarget").parent, -2f, 9f);
+        tools[9].GetComponent<CollisionTriggerTool>().colliders.Add(second);
+        PlayTool(10);
+        Assert.False(second.gameObject.activeSelf);
+        Assert.Equal(11, log.ToString().Split("[sound] inject").Length);
+    }
+
+    [Fact]
     public void Tool11KneecapIsFitted()
     {
         var tool = PlayTool(11, true);

@@ -93,7 +93,7 @@ public class Level4Tests : LevelTest
 
         PlayTool(3);
         Assert.Equal("10", State(arm));
-        Assert.True(Played("inject"));
+        Assert.Equal(11, log.ToString().Split("[sound] inject").Length);
     }
 
     [Fact]

@@ -471,7 +471,7 @@ namespace Level1
             c.a -= 0.01f;
 
             // 点逐渐变小，直到消失
-            sr.transform.DOScale(0.01f, 0.01f).SetRelative();
+            sr.transform.DOScale(-0.01f, 0.01f).SetRelative();
 
             // 消毒剂逐渐变多
             var img = tool.GetComponentInChildren<Armature>().transform

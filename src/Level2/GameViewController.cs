@@ -591,6 +591,7 @@ namespace Level2
                     // targets or completes when it returns.
                     if (animIndex == 5)
                     {
+                        touchTool.OnTouchDown.RemoveAllListeners();
                         if (tool.targetColliderCount != 0)
                         {
                             tool.SetDragEnable(true);

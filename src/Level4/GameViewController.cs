@@ -340,6 +340,7 @@ namespace Level4
                     {
                         if (animIndex == 5) //可能是动画最后一帧
                         {
+                            touchTool.OnTouchDown.RemoveAllListeners();
                             tool.SetDragEnable(true);
                             tool.drager.BackPosition();
                              // Activating the inject target makes the next drop of this tool land

@@ -15,6 +15,11 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
+        public void RemoveAllListeners()
+        {
+            calls.Clear();
+        }
+
         // A snapshot: listeners added while invoking run from the next Invoke
         public void Invoke()
         {
