@@ -519,7 +519,7 @@ namespace Level1
             tool.transform.DORotate(new Vector3(0, 0, -30f), 0.5f).SetRelative();
             tool.transform.DOScale(Vector3.one * 0.7f, 0.5f);
 
-            tool.transform.DOJump(currentTarget.position + new Vector3(0, 0, 0),
+            tool.transform.DOJump(currentTarget.position,
                 1f, 1, .5f).OnComplete(() =>
             {
                 // The tool is hidden while the bandage line is dragged and shown again only after

@@ -536,7 +536,7 @@ namespace Level2
             tool.transform.DOMove((Vector2)offset, 0.7f).SetRelative().OnComplete(() =>
             {
                 targetParent.GetComponentInChildren<Armature>().PlayAnimation("2animation"); 
-                tool.transform.DOMoveY(0.2f, 1).SetRelative().SetEase(Ease.Linear);;
+                tool.transform.DOMoveY(0.2f, 1).SetRelative().SetEase(Ease.Linear);
                 AudioManager.Instance.PlaySoundEffect("screws", 1f);
                 armature.PlayAnimationByIndex(1, () =>
                 {
@@ -723,8 +723,7 @@ namespace Level2
             tool.SetDragEnable(false);
             tool.transform.DORotate(new Vector3(0f, 0f, -30f), 0.5f).SetRelative();
             tool.transform.DOScale(Vector3.one * 0.7f, 0.5f);
-            // The zero offset leaves the jump landing exactly on the target.
-            tool.transform.DOJump(target.position + new Vector3(0f, 0f, 0f), 1f, 1, 0.5f).OnComplete(() =>
+            tool.transform.DOJump(target.position, 1f, 1, 0.5f).OnComplete(() =>
             {
                 tool.gameObject.SetActive(false);
                 AudioManager.Instance.PlaySoundEffect("bandage", 1f);
