@@ -165,8 +165,7 @@ namespace Level2
             // Alpha grows by 0.01 per hover call, so about 98 calls take the target from fully
             // transparent to the 0.98 threshold; progress reports alpha directly as a 0 to 1
             // value.
-            float progressValue = color.a / 1f;
-            Messenger.DispatchEvent<string, float>("event_set_progress_indicator_progress", tool.name, progressValue);
+            Messenger.DispatchEvent<string, float>("event_set_progress_indicator_progress", tool.name, color.a);
             // Alpha is snapped to 1 once it passes 0.98 so the finished layer is fully opaque
             // regardless of float drift.
             if (color.a >= 0.98f)

@@ -233,8 +233,7 @@ namespace Level4
             targetColor.a += 0.01f;
             // Alpha is in the 0 to 1 range, so it is used directly as the progress fraction. For
             // example, alpha 0.5 shows half progress.
-            float progress = targetColor.a / 1f;
-            Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name,progress);
+            Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, targetColor.a);
             _swapTarget = targetRenderer;
             // This is called on every hover contact. Each call adds 0.01 to alpha, so starting
             // from 0 it takes about 98 contacts to finish. Alpha is clamped to 1 at that point.
