@@ -172,7 +172,7 @@ namespace Level4
                 arm.transform.localScale = Vector3.one;
                 SpriteTouch touch = arm.GetComponent<SpriteTouch>();
                BlockLayer.Remove();
-                int _touchCount = 0;
+                int touchCount = 0;
                 touch.onClick.AddListener(() =>
                 {
                     
@@ -183,14 +183,14 @@ namespace Level4
                     {
                         return;
                     }
-                      _touchCount++;
+                      touchCount++;
                       touch.enabled = false;
                      AudioManager.Instance.PlaySoundEffect("pulse");
 
                      // Four taps are needed, and each one adds a quarter of progress. For example,
                      // the second tap shows 0.5.
-                     Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, _touchCount/4f);
-                    if (_touchCount==4)
+                     Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, touchCount/4f);
+                    if (touchCount==4)
                     {
                         // The closing animation runs only after the fourth tap, and the tool is
                         // marked done when it ends.
@@ -428,11 +428,11 @@ namespace Level4
                 arm.animator.Play("3animation");
                 //移动到海参上
                 tool.transform.DOMove(new Vector3(-0.5f, 1f, 0), 2).SetRelative();
-                SpriteRenderer targetInstance = currentTarget.GetComponent<SpriteRenderer>();
+                SpriteRenderer targetRenderer = currentTarget.GetComponent<SpriteRenderer>();
                 // The target starts at half size. It then grows to 0.8 over 2 s while it fades in
                 // over 2.4 s, both after 0.5 s.
-                targetInstance.transform.localScale = Vector3.one * 0.5f;
-                targetInstance.DOFade(1, 2.4f).SetDelay(0.5f).OnComplete(() =>
+                targetRenderer.transform.localScale = Vector3.one * 0.5f;
+                targetRenderer.DOFade(1, 2.4f).SetDelay(0.5f).OnComplete(() =>
                 {
                     tool.SetDragEnable(true);
                     tool.RemoveCurrentCollider(() =>
@@ -454,7 +454,7 @@ namespace Level4
 
                   
                 });
-                targetInstance.transform.DOScale(0.8f, 2f).SetDelay(0.5f);
+                targetRenderer.transform.DOScale(0.8f, 2f).SetDelay(0.5f);
             });
 
         }
